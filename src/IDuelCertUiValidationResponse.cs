@@ -1,0 +1,21 @@
+using System.Runtime.InteropServices;
+
+
+namespace WelreNex.Cert.ComServer
+{
+    /// <summary>
+    /// Validation result; IsCertificateExists lets callers tell a missing certificate apart from an
+    /// invalid one.
+    /// </summary>
+    [ComVisible(true)]
+    [Guid("7E219A7B-F794-4B5B-88D3-64F009605C60")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface IDuelCertUiValidationResponse
+    {
+        [DispId(1)]
+        bool IsValid { get; }
+
+        [DispId(2)]
+        bool IsCertificateExists { get; }
+    }
+}

@@ -1,0 +1,20 @@
+using System.Runtime.InteropServices;
+
+
+namespace WelreNex.Cert.ComServer
+{
+    /// <summary>
+    /// Read-only result for GetCsszCertificate; only IsOk and ErrorMessage are exposed to COM.
+    /// </summary>
+    [ComVisible(true)]
+    [Guid("F0909C46-6E36-479C-BAD8-F53593DAA5D5")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface IDuelGetCsszCertificateResponse
+    {
+        [DispId(1)]
+        bool IsOk { get; }
+
+        [DispId(2)]
+        string ErrorMessage { get; }
+    }
+}
