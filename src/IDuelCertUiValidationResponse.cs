@@ -18,4 +18,19 @@ namespace WelreNex.Cert.ComServer
         [DispId(2)]
         bool IsCertificateExists { get; }
     }
+
+    [ComVisible(true)]
+    [Guid("c1f5a0d2-6b3e-4f7a-9d18-2e4b7c9a0f31")]
+    [ClassInterface(ClassInterfaceType.None)]
+    [ProgId("DuelCert.CertUiValidationResponse")]
+    public sealed class DuelCertUiValidationResponse : IDuelCertUiValidationResponse
+    {
+        public DuelCertUiValidationResponse()
+        {
+        }
+
+        public bool IsValid { get; set; }
+
+        public bool IsCertificateExists { get; set; }
+    }
 }

@@ -17,4 +17,19 @@ namespace WelreNex.Cert.ComServer
         [DispId(2)]
         string ErrorMessage { get; }
     }
+
+    [ComVisible(true)]
+    [Guid("5d8e2b74-a3c1-4e96-b0f2-7c4d1a9e6b53")]
+    [ClassInterface(ClassInterfaceType.None)]
+    [ProgId("DuelCert.GetCsszCertificateResponse")]
+    public sealed class DuelCertUiGetCsszCertificate : IDuelGetCsszCertificateResponse
+    {
+        public DuelCertUiGetCsszCertificate()
+        {
+        }
+
+        public bool IsOk { get; set; }
+
+        public string ErrorMessage { get; set; }
+    }
 }
