@@ -17,6 +17,7 @@ namespace WelreNex.Cert.ComServer.Tests
     public class DuelCertUiTests
     {
         private const string ValidThumbprint = "2E3DFCE70649E652549845B3415748789878C7D1";
+        private const string UnknownThumbprint = "0123456789ABCDEF0123456789ABCDEF01234567";
 
         private readonly IDuelCertUi certUi = new DuelCertUi();
 
@@ -59,7 +60,7 @@ namespace WelreNex.Cert.ComServer.Tests
             Assert.True(shown);
             Assert.True(response.IsOk);
 
-            response = certUi.DisplayCertificate("0123456789ABCDEF0123456789ABCDEF01234567");
+            response = certUi.DisplayCertificate(UnknownThumbprint);
             Assert.False(response.IsOk);
             Assert.Equal("Certifikát pro zobrazení nebyl nalezen.", response.ErrorMessage);
         }
@@ -70,7 +71,7 @@ namespace WelreNex.Cert.ComServer.Tests
             AssertValidation(true, true, certUi.IsCertificateValidByThumbprint(ValidThumbprint));
             AssertValidation(true, true, certUi.IsCertificateValidByFileName(Data("valid.cer")));
             AssertValidation(true, false, certUi.IsCertificateValidByFileName(Data("untrusted.cer")));
-            AssertValidation(false, false, certUi.IsCertificateValidByThumbprint("0123456789ABCDEF0123456789ABCDEF01234567"));
+            AssertValidation(false, false, certUi.IsCertificateValidByThumbprint(UnknownThumbprint));
             AssertValidation(false, false, certUi.IsCertificateValidByFileName(Data("missing.cer")));
         }
 
