@@ -54,10 +54,8 @@ namespace WelreNex.Cert.ComServer
             var response = CertUi.DisplayCertificate(thumbprint);
             // The CertUi result is copied into a COM-visible type, so only IsOk and ErrorMessage
             // reach the caller.
-            var comResponse = new DuelCertUiDisplayCertificateResponse
+            return new DuelCertUiDisplayCertificateResponse
             { IsOk = response.IsOk, ErrorMessage = response.ErrorMessage };
-
-            return comResponse;
         }
 
         public IDuelCertUiValidationResponse IsCertificateValidByThumbprint(string thumbprint)
