@@ -18,12 +18,8 @@ namespace WelreNex.Cert.ComServer
         [DispId(3)]
         IDuelCertUiValidationResponse IsCertificateValidByThumbprint(string thumbprint);
 
-        /// <summary>
-        /// The implementation passes this argument on as a file name, so its parameter name does
-        /// not match what it carries.
-        /// </summary>
         [DispId(4)]
-        IDuelCertUiValidationResponse IsCertificateValidByFileName(string thumbprint);
+        IDuelCertUiValidationResponse IsCertificateValidByFileName(string fileName);
 
         [DispId(5)]
         IDuelGetCsszCertificateResponse GetCsszCertificate(string from, string to);
