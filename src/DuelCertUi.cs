@@ -33,9 +33,9 @@ namespace WelreNex.Cert.ComServer
     {
         public IDuelCertInfo SelectCertificate()
         {
-             // The dialog title and prompt are Czech user-facing text shown in the certificate
-             // picker.
-             var cert = CertUi.SelectFromStore("Vybrat certifikát", "Vyberte certifikát pro podepsání písemnosti");
+            // The dialog title and prompt are Czech user-facing text shown in the certificate
+            // picker.
+            var cert = CertUi.SelectFromStore("Vybrat certifikát", "Vyberte certifikát pro podepsání písemnosti");
 
             // Cancelling the picker gives no null to COM callers, because a null certificate still
             // produces an empty DuelCertInfo.
