@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
+using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
@@ -80,7 +81,7 @@ namespace WelreNex.Cert.ComServer.Tests
         {
             var to = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 
-            var response = certUi.GetCsszCertificate(Serve(new byte[] { 60, 104, 116, 109, 108, 62 }), to);
+            var response = certUi.GetCsszCertificate(Serve(Encoding.ASCII.GetBytes("<html>")), to);
             Assert.False(response.IsOk);
             Assert.NotEmpty(response.ErrorMessage);
             Assert.False(File.Exists(to));
